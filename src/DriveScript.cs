@@ -36,9 +36,9 @@ public class DriveScript : MonoBehaviour
 
     public virtual void Update()
     {
-        // This reads the angle set on the previous frame. Grip drops to 1 only while that angle is
-        // positive; zero or negative angles keep stiffness 20.
-        if (FrontLeftWheel.steerAngle > 0){
+        // This reads the angle set on the previous frame. Grip drops to 1 while the wheels are
+        // turned either way; a zero angle keeps stiffness 20.
+        if (FrontLeftWheel.steerAngle != 0){
             WheelFrictionCurve tmp2 = FrontLeftWheel.sidewaysFriction;
             tmp2.stiffness = 1;
             FrontLeftWheel.sidewaysFriction = tmp2;
@@ -80,11 +80,11 @@ public class DriveScript : MonoBehaviour
         ShiftGears();
         
         // finally set the values of the wheel controllers
-        // the torque is divided by the current gear's ratio, so that when the car is in a low gear
+        // the torque is multiplied by the current gear's ratio, so that when the car is in a low gear
         // the torque is high, and vice versa. This is a very simple method of doing this, but it works quite well
-        FrontLeftWheel.motorTorque = EngineTorque / GearRatio[CurrentGear] * gasInput;
+        FrontLeftWheel.motorTorque = EngineTorque * GearRatio[CurrentGear] * gasInput;
         // Only the front wheels are driven.
-        FrontRightWheel.motorTorque = EngineTorque / GearRatio[CurrentGear] * gasInput;
+        FrontRightWheel.motorTorque = EngineTorque * GearRatio[CurrentGear] * gasInput;
         
         // A turn input of -1 to 1 maps to -45 to 45 degrees.
         FrontLeftWheel.steerAngle = 45 * steeringInput.normalizedTurn;

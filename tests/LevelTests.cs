@@ -48,13 +48,13 @@ public class LevelTests
         Sprite forward = level.transmission.sprite;
         level.hud.gasPedalDown();
         Wait(0.02f);
-        Assert.Equal(600 / 4.3f, level.bus.FrontLeftWheel.motorTorque);
-        Assert.Equal(600 / 4.3f, level.bus.FrontRightWheel.motorTorque);
+        Assert.Equal(600 * 4.3f, level.bus.FrontLeftWheel.motorTorque);
+        Assert.Equal(600 * 4.3f, level.bus.FrontRightWheel.motorTorque);
         level.hud.transmissionControlClick();
         Assert.Same(level.hud.reverseControl, level.transmission.sprite);
         level.hud.gasPedalDown();
         Wait(0.02f);
-        Assert.Equal(-600 / 4.3f, level.bus.FrontLeftWheel.motorTorque);
+        Assert.Equal(-600 * 4.3f, level.bus.FrontLeftWheel.motorTorque);
         level.hud.transmissionControlClick();
         Assert.Same(forward, level.transmission.sprite);
         level.hud.gasPedalUp();
@@ -93,7 +93,7 @@ public class LevelTests
         level.steering.OnDrag(new PointerEventData { position = new Vector2(-500, 0) });
         Wait(0.04f);
         Assert.Equal(-45, wheel.steerAngle);
-        Assert.Equal(20, wheel.sidewaysFriction.stiffness);
+        Assert.Equal(1, wheel.sidewaysFriction.stiffness);
         level.steering.OnPointerUp(new PointerEventData());
         Assert.Equal(0, level.steering.normalizedTurn);
     }
