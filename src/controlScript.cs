@@ -248,8 +248,8 @@ public class controlScript : UnityEngine.MonoBehaviour
     }
 
     /// <summary>
-    /// Coroutine behind pause, resume, win and loss: it waits `time` seconds, flips Time.timeScale
-    /// between 0 and 1, then may show an ad. The isPause guard drops any call made while an earlier
+    /// Coroutine behind pause, resume, win and loss: it waits `time` seconds, sets Time.timeScale
+    /// to 0 or 1, then may show an ad. The isPause guard drops any call made while an earlier
     /// one is still waiting, so only one flip runs at a time.
     /// </summary>
     System.Collections.IEnumerator waitTime(float time, bool failed, bool finished)
@@ -258,9 +258,9 @@ public class controlScript : UnityEngine.MonoBehaviour
         {
             this.isPause = true;
             yield return new UnityEngine.WaitForSeconds(time);
-            // This is a toggle, not a set. Pause calls it once to freeze the game, and resume
-            // calls it again with no delay to bring the scale back to 1.
-            if (UnityEngine.Time.timeScale == 0)
+            // The scale follows AudioListener.pause, which pause, done and failed set and resume
+            // clears, so a resume tapped while the pause panel still rises leaves the game running.
+            if (!UnityEngine.AudioListener.pause)
                 UnityEngine.Time.timeScale = 1;
             else
                 UnityEngine.Time.timeScale = 0;

@@ -143,11 +143,11 @@ public class LevelTests
         Assert.All(level.buttons, b => Assert.True(b.interactable));
         Wait(0.02f);
         Assert.Equal(1, Time.timeScale);
-        // A resume while the pause still waits for its panel is dropped: the game freezes anyway.
+        // A resume while the pause still waits for its panel keeps the game running.
         level.hud.pauseBtn();
         level.hud.pauseResumeBtn();
         Wait(1.1f);
-        Assert.Equal(0, Time.timeScale);
+        Assert.Equal(1, Time.timeScale);
     }
 
     [Fact]
