@@ -174,18 +174,18 @@ public class controlScript : UnityEngine.MonoBehaviour
         float levelTime = UnityEngine.Time.timeSinceLevelLoad;
         // The best time is stored as whole seconds, and 0 means no record yet, so the first finish
         // always writes its time.
-        if (((int)(UnityEngine.PlayerPrefs.GetInt(((string)(Boo.Lang.Runtime.RuntimeServices.op_Addition(((string)(UnityEngine.Application.loadedLevelName)), "_time"))), 0))) == 0)
-            UnityEngine.PlayerPrefs.SetInt(((string)(Boo.Lang.Runtime.RuntimeServices.op_Addition(((string)(UnityEngine.Application.loadedLevelName)), "_time"))), ((int)(levelTime)));
+        if (UnityEngine.PlayerPrefs.GetInt(UnityEngine.Application.loadedLevelName + "_time", 0) == 0)
+            UnityEngine.PlayerPrefs.SetInt(UnityEngine.Application.loadedLevelName + "_time", ((int)(levelTime)));
         // A run only replaces the record if it is faster. With 42 stored, a run of 37.8 s stores
         // 37. With 37 stored, a run of 37.5 s keeps 37, because the cast truncates.
-        if (((int)(UnityEngine.PlayerPrefs.GetInt(((string)(Boo.Lang.Runtime.RuntimeServices.op_Addition(((string)(UnityEngine.Application.loadedLevelName)), "_time"))), 0))) > levelTime)
-            UnityEngine.PlayerPrefs.SetInt(((string)(Boo.Lang.Runtime.RuntimeServices.op_Addition(((string)(UnityEngine.Application.loadedLevelName)), "_time"))), ((int)(levelTime)));
-        controlScript1.timeText.text = ((string)(Boo.Lang.Runtime.RuntimeServices.op_Addition(((string)(Boo.Lang.Runtime.RuntimeServices.op_Addition("Time: ", ((object)(((int)(UnityEngine.PlayerPrefs.GetInt(((string)(Boo.Lang.Runtime.RuntimeServices.op_Addition(((string)(UnityEngine.Application.loadedLevelName)), "_time"))))))))))), " sec")));
+        if (UnityEngine.PlayerPrefs.GetInt(UnityEngine.Application.loadedLevelName + "_time", 0) > levelTime)
+            UnityEngine.PlayerPrefs.SetInt(UnityEngine.Application.loadedLevelName + "_time", ((int)(levelTime)));
+        controlScript1.timeText.text = "Time: " + UnityEngine.PlayerPrefs.GetInt(UnityEngine.Application.loadedLevelName + "_time") + " sec";
         if (GameVars.isLoggedIn)
         {
             // The score reported is the stored best time, not this run. leaderBoardID stays null
             // when the XML had no entry for this scene.
-            UnityEngine.Social.ReportScore(((long)(UnityEngine.PlayerPrefs.GetInt(((string)(Boo.Lang.Runtime.RuntimeServices.op_Addition(((string)(UnityEngine.Application.loadedLevelName)), "_time"))), 0))), this.leaderBoardID, new System.Action<bool>(this.OnSubmitScore));
+            UnityEngine.Social.ReportScore(UnityEngine.PlayerPrefs.GetInt(UnityEngine.Application.loadedLevelName + "_time", 0), this.leaderBoardID, new System.Action<bool>(this.OnSubmitScore));
             if (UnityEngine.Application.loadedLevelName == "level1")
                 UnityEngine.Social.ReportProgress("ACHIEVEMENT_ID_LEVEL1", ((double)(100F)), new System.Action<bool>(this.OnSubmitAchievement));
             else
