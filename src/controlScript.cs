@@ -107,28 +107,26 @@ public class controlScript : UnityEngine.MonoBehaviour
 
     public virtual void pauseBtn()
     {
-        controlScript controlScript = this;
         UnityEngine.AudioListener.pause = true;
-        System.Array controlBtns = ((System.Array)(controlScript.controlBtns));
+        System.Array controlBtns = this.controlBtns;
         for (int cB = 0; cB < controlBtns.Length; ++cB)
         {
             object cB1 = controlBtns.GetValue(cB);
             ((UnityEngine.UI.Selectable)(((UnityEngine.GameObject)(cB1)).GetComponent<UnityEngine.UI.Button>())).interactable = false;
         }
-        controlScript.hudHolder.animation.Play("pauseUpAnimation");
+        this.hudHolder.animation.Play("pauseUpAnimation");
         // The buttons are locked right away, but time freezes only after the panel animation
         // finishes, inside waitTime.
-        controlScript.StartCoroutine(controlScript.waitTime(controlScript.hudHolder.animation.clip.length, false, false));
+        this.StartCoroutine(this.waitTime(this.hudHolder.animation.clip.length, false, false));
     }
 
     public virtual void pauseResumeBtn()
     {
-        controlScript controlScript1 = this;
         UnityEngine.AudioListener.pause = false;
         // A zero delay makes the timeScale flip happen at once, before the panel slides away.
-        controlScript1.StartCoroutine(controlScript1.waitTime(0, false, false));
-        controlScript1.hudHolder.animation.Play("pauseDownAnimation");
-        System.Array controlBtns = ((System.Array)(controlScript1.controlBtns));
+        this.StartCoroutine(this.waitTime(0, false, false));
+        this.hudHolder.animation.Play("pauseDownAnimation");
+        System.Array controlBtns = this.controlBtns;
         for (int cB = 0; cB < controlBtns.Length; ++cB)
         {
             object cB1 = controlBtns.GetValue(cB);
@@ -153,15 +151,14 @@ public class controlScript : UnityEngine.MonoBehaviour
 
     public virtual void fireDone()
     {
-        controlScript controlScript1 = this;
         // Removing the cameraRotation components stops the cameras from turning while the end
         // panel shows. cameraBtn can still switch between them.
-        UnityEngine.Object.Destroy(((UnityEngine.Component)(controlScript1.mainCamera)).GetComponent<cameraRotation>());
-        UnityEngine.Object.Destroy(((UnityEngine.Component)(controlScript1.headCamera)).GetComponent<cameraRotation>());
-        controlScript1.hudHolder.animation.Play("doneUpAnimation");
-        controlScript1.StartCoroutine(controlScript1.waitTime(controlScript1.hudHolder.animation.clip.length, false, true));
+        UnityEngine.Object.Destroy(this.mainCamera.GetComponent<cameraRotation>());
+        UnityEngine.Object.Destroy(this.headCamera.GetComponent<cameraRotation>());
+        this.hudHolder.animation.Play("doneUpAnimation");
+        this.StartCoroutine(this.waitTime(this.hudHolder.animation.clip.length, false, true));
         UnityEngine.AudioListener.pause = true;
-        System.Array controlBtns = ((System.Array)(controlScript1.controlBtns));
+        System.Array controlBtns = this.controlBtns;
         for (int cB = 0; cB < controlBtns.Length; ++cB)
         {
             object cB1 = controlBtns.GetValue(cB);
@@ -169,7 +166,7 @@ public class controlScript : UnityEngine.MonoBehaviour
         }
         // Unlocking the next level writes 1 under its scene name. skip and handleShowResult use
         // the same key.
-        UnityEngine.PlayerPrefs.SetInt(controlScript1.parkingScript.nextLevelName, 1);
+        UnityEngine.PlayerPrefs.SetInt(this.parkingScript.nextLevelName, 1);
         // timeSinceLevelLoad resets on every scene load, so a restart also restarts the clock.
         float levelTime = UnityEngine.Time.timeSinceLevelLoad;
         // The best time is stored as whole seconds, and 0 means no record yet, so the first finish
@@ -180,7 +177,7 @@ public class controlScript : UnityEngine.MonoBehaviour
         // 37. With 37 stored, a run of 37.5 s keeps 37, because the cast truncates.
         if (UnityEngine.PlayerPrefs.GetInt(UnityEngine.Application.loadedLevelName + "_time", 0) > levelTime)
             UnityEngine.PlayerPrefs.SetInt(UnityEngine.Application.loadedLevelName + "_time", ((int)(levelTime)));
-        controlScript1.timeText.text = "Time: " + UnityEngine.PlayerPrefs.GetInt(UnityEngine.Application.loadedLevelName + "_time") + " sec";
+        this.timeText.text = "Time: " + UnityEngine.PlayerPrefs.GetInt(UnityEngine.Application.loadedLevelName + "_time") + " sec";
         if (GameVars.isLoggedIn)
         {
             // The score reported is the stored best time, not this run. leaderBoardID stays null
@@ -205,19 +202,17 @@ public class controlScript : UnityEngine.MonoBehaviour
 
     public virtual void nextBtn()
     {
-        controlScript controlScript = this;
-        UnityEngine.Application.LoadLevel(((string)(controlScript.parkingScript.nextLevelName)));
+        UnityEngine.Application.LoadLevel(this.parkingScript.nextLevelName);
     }
 
     public virtual void fireFailed()
     {
-        controlScript controlScript1 = this;
-        UnityEngine.Object.Destroy(((UnityEngine.Component)(controlScript1.mainCamera)).GetComponent<cameraRotation>());
-        UnityEngine.Object.Destroy(((UnityEngine.Component)(controlScript1.headCamera)).GetComponent<cameraRotation>());
-        controlScript1.hudHolder.animation.Play("failedUpAnimation");
-        controlScript1.StartCoroutine(controlScript1.waitTime(controlScript1.hudHolder.animation.clip.length, true, false));
+        UnityEngine.Object.Destroy(this.mainCamera.GetComponent<cameraRotation>());
+        UnityEngine.Object.Destroy(this.headCamera.GetComponent<cameraRotation>());
+        this.hudHolder.animation.Play("failedUpAnimation");
+        this.StartCoroutine(this.waitTime(this.hudHolder.animation.clip.length, true, false));
         UnityEngine.AudioListener.pause = true;
-        System.Array controlBtns = ((System.Array)(controlScript1.controlBtns));
+        System.Array controlBtns = this.controlBtns;
         for (int cB = 0; cB < controlBtns.Length; ++cB)
         {
             object cB1 = controlBtns.GetValue(cB);
@@ -297,21 +292,19 @@ public class controlScript : UnityEngine.MonoBehaviour
 
     public virtual void skipBtn()
     {
-        controlScript controlScript = this;
         UnityEngine.Advertisements.ShowOptions option = new UnityEngine.Advertisements.ShowOptions();
-        option.resultCallback = new System.Action<UnityEngine.Advertisements.ShowResult>(controlScript.handleShowResult);
+        option.resultCallback = new System.Action<UnityEngine.Advertisements.ShowResult>(this.handleShowResult);
         UnityEngine.Advertisements.Advertisement.Show("rewardedVideo", option);
     }
 
     void handleShowResult(UnityEngine.Advertisements.ShowResult result)
     {
-        controlScript controlScript = this;
         // Only a video that was watched to the end unlocks and loads the next level. A skipped or
         // failed video leaves the player on this level.
         if (result == UnityEngine.Advertisements.ShowResult.Finished)
         {
-            UnityEngine.PlayerPrefs.SetInt(controlScript.parkingScript.nextLevelName, 1);
-            UnityEngine.Application.LoadLevel(((string)(controlScript.parkingScript.nextLevelName)));
+            UnityEngine.PlayerPrefs.SetInt(this.parkingScript.nextLevelName, 1);
+            UnityEngine.Application.LoadLevel(this.parkingScript.nextLevelName);
         }
     }
 
