@@ -31,7 +31,7 @@ public class controlScript : UnityEngine.MonoBehaviour
             Prime31.AdMobAndroid.requestInterstitial("ADMOB_INTERSTITIAL_UNIT_ID");
         UnityEngine.Time.timeScale = 1;
         UnityEngine.AudioListener.pause = false;
-        this.transmissionControl = ((UnityEngine.UI.Image)(UnityEngine.GameObject.Find("btn_transmission").GetComponent<UnityEngine.UI.Image>()));
+        this.transmissionControl = UnityEngine.GameObject.Find("btn_transmission").GetComponent<UnityEngine.UI.Image>();
         // The sprite in the scene is taken as the forward image so that toggling back out of
         // reverse restores it.
         this.forwardControl = this.transmissionControl.sprite;
@@ -41,13 +41,13 @@ public class controlScript : UnityEngine.MonoBehaviour
             UnityEngine.TextAsset leaderboardTextFile = ((UnityEngine.TextAsset)(UnityEngine.Resources.Load("levelData")));
             if (leaderboardTextFile != null)
             {
-                System.Xml.XmlTextReader textReader = new System.Xml.XmlTextReader(new System.IO.StringReader(((string)(leaderboardTextFile.text))));
+                System.Xml.XmlTextReader textReader = new System.Xml.XmlTextReader(new System.IO.StringReader(leaderboardTextFile.text));
                 // A null resolver stops the XML reader from fetching any external entity or DTD.
                 textReader.XmlResolver = null;
                 // Matches each <level> element whose id equals the current scene name. If several
                 // match, the last one read wins.
                 while (textReader.Read())
-                    if (textReader.NodeType == System.Xml.XmlNodeType.Element && System.Array.IndexOf(new object[] { "level" }, textReader.Name) > -1 && textReader.GetAttribute("id") == UnityEngine.Application.loadedLevelName)
+                    if (textReader.NodeType == System.Xml.XmlNodeType.Element && textReader.Name == "level" && textReader.GetAttribute("id") == UnityEngine.Application.loadedLevelName)
                         this.leaderBoardID = textReader.ReadElementString();
             }
         }
