@@ -315,7 +315,4 @@ public class controlScript : UnityEngine.MonoBehaviour
     public virtual void OnSubmitAchievement(bool result)
     {
     }
-    public virtual void Main()
-    {
-    }
 }
